@@ -181,11 +181,16 @@ namespace LiveCoding0827
 
                     animation2.Begin(begin2, GradientStop.OffsetProperty);
 
-                    // On the last line the index stops advancing, so that tag stays current.
+                    // Once the last line has started the lyric timer stops, so that line is swept
+                    // once; the play handler starts the timer again.
                     if (currentIndex < time.Count - 1)
                     {
                         currentIndex++;
                         currentTag = time[currentIndex];
+                    }
+                    else
+                    {
+                        timer.Change(-1, -1);
                     }
                 }
 
