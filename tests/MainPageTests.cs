@@ -39,6 +39,11 @@ namespace LiveCoding0827.Tests
             return ((TextBlock)page.FindName("lyrics")).Text;
         }
 
+        private static Image Image(MainPage page, string name)
+        {
+            return (Image)page.FindName(name);
+        }
+
         private static double Sweep(MainPage page)
         {
             return ((GradientStop)page.FindName("begin1")).Offset;
@@ -76,6 +81,35 @@ namespace LiveCoding0827.Tests
 
             Until(() => Lyrics(page) == page.time[9].Text);
             Until(() => Sweep(page) > 0.2);
+        }
+
+        [Fact]
+        public void PlayCrossFadesToANewPictureEveryFewSeconds()
+        {
+            var page = Start();
+
+            Emulator.Tap(1);
+
+            Until(() => Image(page, "image2").Source != null && Image(page, "image1").Opacity == 0 && Image(page, "image2").Opacity == 1);
+        }
+
+        [Fact]
+        public void ResetStopsAllAndTheNextPlayStartsOver()
+        {
+            var page = Start();
+            PlayFrom(page, 60000);
+            Until(() => Lyrics(page) == page.time[7].Text);
+
+            Emulator.Tap(2);
+
+            Func<Tuple<string, ImageSource, ImageSource, TimeSpan>> shown = () => Tuple.Create(Lyrics(page), Image(page, "image1").Source, Image(page, "image2").Source, ((MediaElement)page.FindName("element")).Position);
+            var before = Emulator.Run(shown);
+            Thread.Sleep(3500);
+            Assert.Equal(before, Emulator.Run(shown));
+            Assert.Equal(TimeSpan.Zero, before.Item4);
+            PlayFrom(page, 5800);
+            Until(() => Lyrics(page) == page.time[0].Text);
+            Until(() => Lyrics(page) == page.time[1].Text);
         }
     }
 }
