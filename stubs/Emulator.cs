@@ -23,8 +23,8 @@ namespace Microsoft.Phone
         public static void Main()
         {
             var clock = Stopwatch.StartNew();
-            var app = Start();
-            var buttons = Run(() => app.RootFrame.Content as PhoneApplicationPage).ApplicationBar.Buttons;
+            Start();
+            var buttons = Run(() => Page().ApplicationBar.Buttons);
             for (int i = 0; i < buttons.Count; i++)
                 Console.WriteLine((i + 1) + " " + ((ApplicationBarIconButton)buttons[i]).Text);
             new Thread(() =>
@@ -70,10 +70,14 @@ namespace Microsoft.Phone
         {
             Run(() =>
             {
-                var page = (PhoneApplicationPage)((PhoneApplicationFrame)Application.Current.RootVisual).Content;
-                ((ApplicationBarIconButton)page.ApplicationBar.Buttons[number - 1]).Tap();
+                ((ApplicationBarIconButton)Page().ApplicationBar.Buttons[number - 1]).Tap();
                 return number;
             });
+        }
+
+        private static PhoneApplicationPage Page()
+        {
+            return (PhoneApplicationPage)((PhoneApplicationFrame)Application.Current.RootVisual).Content;
         }
 
         /// <summary>

@@ -55,7 +55,7 @@ namespace LiveCoding0827.Tests
             var page = Start();
 
             Assert.NotNull(page);
-            var picture = Emulator.Run(() => ((BitmapImage)((Image)page.FindName("image1")).Source).UriSource.OriginalString);
+            var picture = Emulator.Run(() => ((BitmapImage)Image(page, "image1").Source).UriSource.OriginalString);
             Assert.Contains(picture, Enumerable.Range(0, 11).Select(i => "images/pic" + i.ToString("00") + ".jpg"));
             Assert.True(File.Exists(Path.Combine(AppContext.BaseDirectory, picture)));
         }
