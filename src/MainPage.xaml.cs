@@ -190,7 +190,7 @@ namespace LiveCoding0827
                     }
                     else
                     {
-                        timer.Change(-1, -1);
+                        timer.Change(Timeout.Infinite, Timeout.Infinite);
                     }
                 }
 
@@ -218,9 +218,9 @@ namespace LiveCoding0827
             // リセット
             element.Stop();
             element.Position = TimeSpan.FromMilliseconds(0);
-            // -1 is an infinite due time and period, which stops both timers.
-            timer.Change(-1, -1);
-            slideshow.Change(-1, -1);
+            // An infinite due time and period stops both timers.
+            timer.Change(Timeout.Infinite, Timeout.Infinite);
+            slideshow.Change(Timeout.Infinite, Timeout.Infinite);
             // Rewinds to the first line so the next play starts its lyrics from the beginning.
             currentIndex = 0;
             currentTag = time[0];
