@@ -51,7 +51,9 @@ namespace LiveCoding0827
 
             rnd = new Random();
 
-            var tags = new List<Timetag> {
+            // The lyric code indexes time, so it must be non-empty, in playback order, and
+            // assigned before the first timer tick.
+            time = new List<Timetag> {
                 new Timetag {Begin = 5900, End = 12200, Text = "白い 吐息 凍える ほっぺた"},
                 new Timetag {Begin = 12700, End = 19200, Text = "街路樹も はだかで 寒そうね"},
                 new Timetag {Begin = 19800, End = 26000, Text = "冷たい 水に かじかむ お手手"},
@@ -63,10 +65,6 @@ namespace LiveCoding0827
                 new Timetag {Begin = 64200, End = 70500, Text = "ねえ つぼみさん もうちょっと待っててね"},
                 new Timetag {Begin = 71100, End = 78200, Text = "春は すぐそこに 届いているから"}
             };
-
-            // The lyric code indexes time, so it must be non-empty, in playback order, and
-            // assigned before the first timer tick.
-            time = tags;
 
             images = new string[] {
                 "images/pic00.jpg",
